@@ -1,6 +1,5 @@
 using Teldetix.Ntable.Controls;
 using System.Linq;
-using Teldetix.Common;
 using Teldetix.Ntable.RecodingAndWeighting;
 using Teldetix;
 
