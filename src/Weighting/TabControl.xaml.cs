@@ -18,7 +18,7 @@ namespace Teldetix.Ntable.Weighting
         /// <summary>
         /// ScrollToEnd runs after AddNewItem so the new item is brought into view.
         /// </summary>
-        private void ButtonAddNewItem_Click(object sender, RoutedEventArgs e) { AddIn.ExecIfPossibleSafeNoMessages(() => { Model.AddNewItem(); ScrollViewer.ScrollToEnd(); Model.CurrentlyUsedForTabulation = !Model.CurrentlyUsedForTabulation; }); }
+        private void ButtonAddNewItem_Click(object sender, RoutedEventArgs e) { AddIn.ExecIfPossibleSafeNoMessages(() => { Model.AddNewItem(); ScrollViewer.ScrollToEnd(); }); }
 
         private void ButtonChangeTabName_Click(object sender, RoutedEventArgs e) { AddIn.ExecIfPossibleSafeNoMessages(Model.ChangeName); }
 
