@@ -115,7 +115,8 @@ namespace Teldetix.Ntable.Weighting
 
             var items = Items.Cast<Item>().ToArray();
             // Weighted totals are shown only when every item has a valid weighted N and factor;
-            // otherwise the old texts stay.
+            // otherwise both are blanked.
+            OnlyWeightedText = TotalWeightedText = null;
             if (items.All(i => i.IsWeightedNCorrect && i.IsWeightFactorCorrect && i.WeightedN != null && i.WeightingFactor != null))
             {
                 var sumOfWeightedNInTheQueries = items.Sum(i => (double)i.WeightedN);
