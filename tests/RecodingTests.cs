@@ -9,11 +9,19 @@ namespace RecodingAndWeighting.Tests
 {
     public class RecodingTests
     {
-        private static Main OpenWithTab(SheetEngine sheet, string name)
+        /// <summary>
+        /// Opens the pane and names its first tab, then adds a tab for each further name.
+        /// </summary>
+        private static Main OpenWithTabs(SheetEngine sheet, params string[] names)
         {
             var main = new Main(sheet);
-            main.RenameModel.Text = name;
-            main.RenameModel.Ok();
+            for (int i = 0; i < names.Length; i++)
+            {
+                if (i > 0)
+                    main.AddNewTab();
+                main.RenameModel.Text = names[i];
+                main.RenameModel.Ok();
+            }
             return main;
         }
 
@@ -62,7 +70,7 @@ namespace RecodingAndWeighting.Tests
         [Fact]
         public void ItemsAreOfferedTheNextTargetValueAndEqualValuesAreMarked()
         {
-            var tab = OpenWithTab(Respondents.Sheet(), "AgeGroup").CurrentTab;
+            var tab = OpenWithTabs(Respondents.Sheet(), "AgeGroup").CurrentTab;
             var first = (Item)tab.Items[0];
             first.TargetValue = "1";
             var second = (Item)tab.AddNewItem();
@@ -91,7 +99,7 @@ namespace RecodingAndWeighting.Tests
         public void RenamingATabRenamesItsColumn()
         {
             var sheet = Respondents.Sheet();
-            var main = OpenWithTab(sheet, "AgeGroup");
+            var main = OpenWithTabs(sheet, "AgeGroup");
             var tab = main.CurrentTab;
 
             tab.ChangeName();
@@ -108,10 +116,7 @@ namespace RecodingAndWeighting.Tests
         public void DeletingTheCurrentTabRemovesItsColumnAndSavesTheRest()
         {
             var sheet = Respondents.Sheet();
-            var main = OpenWithTab(sheet, "AgeGroup");
-            main.AddNewTab();
-            main.RenameModel.Text = "Sex";
-            main.RenameModel.Ok();
+            var main = OpenWithTabs(sheet, "AgeGroup", "Sex");
             sheet.RequestSaveTabs();
 
             main.RemoveCurrentTab();
@@ -126,10 +131,7 @@ namespace RecodingAndWeighting.Tests
         public void SavedTabsAreRestoredWhenThePaneOpens()
         {
             var sheet = Respondents.Sheet();
-            var main = OpenWithTab(sheet, "AgeGroup");
-            main.AddNewTab();
-            main.RenameModel.Text = "Sex";
-            main.RenameModel.Ok();
+            var main = OpenWithTabs(sheet, "AgeGroup", "Sex");
             var item = (Item)main.CurrentTab.Items[0];
             item.Query = "Gender=2";
             item.TargetValue = "7";
