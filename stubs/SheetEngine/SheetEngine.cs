@@ -80,21 +80,14 @@ namespace Stubs
         {
             get
             {
-                var titles = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-                for (int col = 0; col < _columns.Count; col++)
-                    if (_columns.Count(c => c.Title.Equals(_columns[col].Title, StringComparison.OrdinalIgnoreCase)) == 1)
-                        titles.Add(_columns[col].Title, col);
-                return titles;
+                return TitleGroups().Where(g => g.Count() == 1)
+                    .ToDictionary(g => g.Key, g => _columns.IndexOf(g.Single()), StringComparer.OrdinalIgnoreCase);
             }
         }
 
         public string[] NonUniqueColumnTitles
         {
-            get
-            {
-                return _columns.GroupBy(c => c.Title, StringComparer.OrdinalIgnoreCase)
-                    .Where(g => g.Count() > 1).Select(g => g.Key).ToArray();
-            }
+            get { return TitleGroups().Where(g => g.Count() > 1).Select(g => g.Key).ToArray(); }
         }
 
         public int ValidRowsCount
@@ -206,6 +199,11 @@ namespace Stubs
         /// </summary>
         public void ActivateRawDataSheet()
         {
+        }
+
+        private IEnumerable<IGrouping<string, Column>> TitleGroups()
+        {
+            return _columns.GroupBy(c => c.Title, StringComparer.OrdinalIgnoreCase);
         }
 
         private Column Find(string title)
