@@ -58,6 +58,13 @@ namespace RecodingAndWeighting.Tests
             Assert.Equal("Age", sheet.CurrentWeightingColumn);
             Assert.False(tab.CurrentlyUsedForTabulation);
             Assert.Equal(new[] { "", "Gender", "Age", "Valid?", "Weight" }, main.RawDataColumns);
+
+            tab.CurrentlyUsedForTabulation = true;
+            tab.ChangeName();
+            main.RenameModel.Text = "Wt";
+            main.RenameModel.Ok();
+            Assert.True(tab.CurrentlyUsedForTabulation);
+            Assert.Equal("Wt", sheet.CurrentWeightingColumn);
         }
 
         [Fact]

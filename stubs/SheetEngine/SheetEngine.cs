@@ -26,6 +26,7 @@ namespace Stubs
         private readonly List<Column> _columns = new List<Column>();
         private readonly Dictionary<WizardType, string> _savedTabs = new Dictionary<WizardType, string>();
         private List<RowCol> _selection = new List<RowCol>();
+        private string _currentWeightingColumn;
 
         public SheetEngine(string[] titles, string[][] rows)
         {
@@ -54,7 +55,20 @@ namespace Stubs
 
         public bool DoNotSendRawDataColumnsChanged { get; set; }
 
-        public string CurrentWeightingColumn { get; set; }
+        /// <summary>
+        /// A change is sent as a column change, so the panes re-read it.
+        /// </summary>
+        public string CurrentWeightingColumn
+        {
+            get { return _currentWeightingColumn; }
+            set
+            {
+                if (_currentWeightingColumn == value)
+                    return;
+                _currentWeightingColumn = value;
+                ColumnsChanged();
+            }
+        }
 
         public ITabulation Tabulation
         {
@@ -137,6 +151,8 @@ namespace Stubs
             {
                 if (old.Title == newColumnName)
                     return;
+                if (IsWeightingColumn(old))
+                    _currentWeightingColumn = newColumnName;
                 old.Title = newColumnName;
             }
             else if (Find(newColumnName) == null)
@@ -148,8 +164,12 @@ namespace Stubs
 
         public void RemoveColumn(string columnName)
         {
-            if (_columns.Remove(Find(columnName)))
-                ColumnsChanged();
+            var column = Find(columnName);
+            if (!_columns.Remove(column))
+                return;
+            if (IsWeightingColumn(column))
+                _currentWeightingColumn = null;
+            ColumnsChanged();
         }
 
         public void SelectCellsAndPositionToStart(params RowCol[] cells)
@@ -209,6 +229,11 @@ namespace Stubs
         private Column Find(string title)
         {
             return _columns.FirstOrDefault(c => c.Title.Equals(title, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private bool IsWeightingColumn(Column column)
+        {
+            return column.Title.Equals(_currentWeightingColumn, StringComparison.OrdinalIgnoreCase);
         }
 
         private Column AddColumn(string title)
