@@ -147,6 +147,14 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         }
 
         /// <summary>
+        /// A removed tab no longer answers raw data changes, so it never writes its column back.
+        /// </summary>
+        public void Detach()
+        {
+            _engine.RawDataChanged -= OnRawDataChanged;
+        }
+
+        /// <summary>
         /// The names in use are the other column titles, the non-unique titles and "Valid?". The
         /// current header is left out, so keeping the name is allowed.
         /// </summary>

@@ -74,6 +74,7 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         {
             // The sheet column is removed before the tab, while CurrentTab still points at it;
             // with no current tab this throws.
+            CurrentTab.Detach();
             Engine.RemoveColumn(CurrentTab.Header);
             Tabs.Remove(CurrentTab);
             Save();
