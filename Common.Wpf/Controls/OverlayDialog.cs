@@ -1,11 +1,15 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Threading;
 
 namespace Teldetix.Controls
 {
     /// <summary>
-    /// A UserControl laid over the whole pane: a dimmed backdrop with its content centred.
+    /// A UserControl laid over the whole pane: a dimmed backdrop with its content centred. When it
+    /// becomes visible it takes keyboard focus, and Tab cycles inside it.
     /// </summary>
     public class OverlayDialog : UserControl
     {
@@ -24,6 +28,19 @@ namespace Teldetix.Controls
             backdrop.SetValue(Border.BackgroundProperty, new TemplateBindingExtension(BackgroundProperty));
             backdrop.AppendChild(box);
             Template = new ControlTemplate(typeof(OverlayDialog)) { VisualTree = backdrop };
+
+            KeyboardNavigation.SetTabNavigation(this, KeyboardNavigationMode.Cycle);
+            IsVisibleChanged += OnIsVisibleChanged;
+        }
+
+        /// <summary>
+        /// Focus goes only to an element that is laid out, so the move waits until layout has run.
+        /// </summary>
+        private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue)
+                Dispatcher.BeginInvoke(DispatcherPriority.Input,
+                    new Action(() => MoveFocus(new TraversalRequest(FocusNavigationDirection.First))));
         }
     }
 }
