@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Teldetix.Ntable.RecodingAndWeighting;
 using Teldetix.Ntable.Weighting;
@@ -60,10 +61,16 @@ namespace RecodingAndWeighting.Tests
             Assert.Equal(new[] { "", "Gender", "Age", "Valid?", "Weight" }, main.RawDataColumns);
 
             tab.CurrentlyUsedForTabulation = true;
+            var shown = new List<bool>();
+            tab.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "CurrentlyUsedForTabulation")
+                    shown.Add(tab.CurrentlyUsedForTabulation);
+            };
             tab.ChangeName();
             main.RenameModel.Text = "Wt";
             main.RenameModel.Ok();
-            Assert.True(tab.CurrentlyUsedForTabulation);
+            Assert.True(shown.Last());
             Assert.Equal("Wt", sheet.CurrentWeightingColumn);
         }
 

@@ -11,6 +11,8 @@ namespace Teldetix.Ntable.Weighting
             : base(recodingEngine, renameModel, name)
         { 
             _engine.RawDataChanged += OnRawDataChanged;
+            // A rename sends RawDataChanged before Header changes, so the checkbox is re-read after.
+            PropertyChanged += (s, e) => { if (e.PropertyName == "Header") OnRawDataChanged(); };
         }
 
         /// <summary>
