@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Linq;
 using Stubs;
+using Teldetix;
 using Teldetix.Ntable.Recoding;
 using Teldetix.Ntable.RecodingAndWeighting;
 using Xunit;
@@ -125,6 +126,19 @@ namespace RecodingAndWeighting.Tests
             Assert.DoesNotContain("Sex", sheet.Titles);
             var saved = new Main(sheet);
             Assert.Equal("AgeGroup", Assert.Single(saved.Tabs).Header);
+        }
+
+        [Fact]
+        public void SelectingTheTabsCellsSkipsItemsWithoutCells()
+        {
+            var sheet = Respondents.Sheet();
+            var tab = OpenWithTabs(sheet, "AgeGroup").CurrentTab;
+            sheet.SelectCells(new[] { 0 }, "Gender");
+
+            AddIn.ExecIfPossibleSafeNoMessages(tab.SelectCells);
+
+            Assert.Null(tab.Items[0].Cells);
+            Assert.Empty(sheet.Selection);
         }
 
         [Fact]

@@ -161,6 +161,14 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         }
 
         /// <summary>
+        /// A removed item no longer answers raw data changes.
+        /// </summary>
+        public void Detach()
+        {
+            _recodingEngine.RawDataChanged -= OnRawDataChanged;
+        }
+
+        /// <summary>
         /// The tab's own column is removed, and "Variable" is always the first entry.
         /// </summary>
         public ReadOnlyCollection<string> Variables

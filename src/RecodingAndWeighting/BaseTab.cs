@@ -103,6 +103,7 @@ namespace Teldetix.Ntable.RecodingAndWeighting
                             item.RemoveRequest -= Item_RemoveRequest;
                             item.ResultChanged -= Item_ResultChanged;
                             item.ColorChanged -= Item_ColorChanged;
+                            item.Detach();
                         }
                     Refresh();
                 });
@@ -147,11 +148,14 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         }
 
         /// <summary>
-        /// A removed tab no longer answers raw data changes, so it never writes its column back.
+        /// A removed tab and its items no longer answer raw data changes, so it never writes its
+        /// column back.
         /// </summary>
-        public void Detach()
+        public virtual void Detach()
         {
             _engine.RawDataChanged -= OnRawDataChanged;
+            foreach (BaseItem item in Items)
+                item.Detach();
         }
 
         /// <summary>
@@ -206,7 +210,7 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         public void SelectCells()
         {
             List<RowCol> list = new List<RowCol>();
-            foreach (BaseItem item in Items)
+            foreach (BaseItem item in Items.Where(i => i.Cells != null))
                 list.AddRange(item.Cells);
             _engine.SelectCellsAndPositionToStart(list.Distinct().ToArray());
         }

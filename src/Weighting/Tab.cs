@@ -15,6 +15,12 @@ namespace Teldetix.Ntable.Weighting
             PropertyChanged += (s, e) => { if (e.PropertyName == "Header") OnRawDataChanged(); };
         }
 
+        public override void Detach()
+        {
+            base.Detach();
+            _engine.RawDataChanged -= OnRawDataChanged;
+        }
+
         /// <summary>
         /// Keeps WeightedNChanged subscriptions in step with the collection, so removed items stop
         /// triggering refreshes and stop holding this tab alive through the handler.

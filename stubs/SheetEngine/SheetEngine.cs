@@ -85,6 +85,11 @@ namespace Stubs
             get { return _columns.Select(c => c.Title).ToArray(); }
         }
 
+        public RowCol[] Selection
+        {
+            get { return _selection.ToArray(); }
+        }
+
         public string Cell(int row, string title)
         {
             return Find(title).Values[row];
