@@ -41,7 +41,7 @@ namespace Teldetix.Ntable.Recoding
                         foreach (Item item in e.OldItems)
                             item.TargetValueChanged -= Item_TargetValueChanged;
 
-                    bg(sender, e);
+                    base.Items_CollectionChanged(sender, e);
                 });
         }
 
@@ -169,15 +169,6 @@ namespace Teldetix.Ntable.Recoding
                 list.AddRange(valueColors);
             }
             _engine.WriteValuesAndColors(list, Header, WizardType.Recoding);
-        }
-
-        /// <summary>
-        /// Calls the base handler from inside the lambda, where base access cannot be written
-        /// directly.
-        /// </summary>
-        private void bg(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            base.Items_CollectionChanged(sender, e);
         }
     }
 }
