@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Teldetix.Ntable.Recoding;
 using Teldetix.Ntable.Weighting;
-using Helper = Teldetix.AddIn;
 
 namespace Teldetix.Ntable.RecodingAndWeighting
 {
@@ -39,16 +38,14 @@ namespace Teldetix.Ntable.RecodingAndWeighting
 
         public void AddNewTab()
         {
-            // add new tab
-
-            var valuesToGetInUnique = Engine.Tabulation.RawData.ColumnTitles.Select(c => c.Key).ToList();
+            var valuesAlreadyInUse = Engine.Tabulation.RawData.ColumnTitles.Select(c => c.Key).ToList();
             // Non-unique titles are added too, so a new column cannot reuse any existing header,
             // duplicated or not.
-            valuesToGetInUnique.AddRange(Engine.Tabulation.RawData.NonUniqueColumnTitles);
+            valuesAlreadyInUse.AddRange(Engine.Tabulation.RawData.NonUniqueColumnTitles);
             // "Valid?" is also reserved and cannot be chosen as a new column name.
-            valuesToGetInUnique.Add("Valid?");
+            valuesAlreadyInUse.Add("Valid?");
 
-            RenameModel.ValuesAlreadyInUse = valuesToGetInUnique.ToArray();
+            RenameModel.ValuesAlreadyInUse = valuesAlreadyInUse.ToArray();
             RenameModel.Text = "";
             RenameModel.Show();
             Action<bool> method = null;
@@ -91,7 +88,7 @@ namespace Teldetix.Ntable.RecodingAndWeighting
                     return;
                 // Exceptions thrown by the switch go through the helper without messages, so the
                 // IsCurrent flags may be left partly updated.
-                Helper.ExecIfPossibleSafeNoMessages(() =>
+                AddIn.ExecIfPossibleSafeNoMessages(() =>
                 {
                     if (_currentTab != null)
                         _currentTab.IsCurrent = false;
