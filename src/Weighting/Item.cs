@@ -43,12 +43,12 @@ namespace Teldetix.Ntable.Weighting
             set 
             { 
                 Query                         = value.Query;
-                var valueAcutalValue          = (ItemSkeleton)value;
+                var itemSkeleton              = (ItemSkeleton)value;
                 // The flag is restored before the two values so that their setters derive in the
                 // same direction as when the snapshot was taken.
-                _weightingFactorWasChangedLast                    = valueAcutalValue.WeightingFactorWasChangedLast;
-                WeightedN                     = valueAcutalValue.WeightedN;
-                WeightingFactor               = valueAcutalValue.WeightingFactor;
+                _weightingFactorWasChangedLast                    = itemSkeleton.WeightingFactorWasChangedLast;
+                WeightedN                     = itemSkeleton.WeightedN;
+                WeightingFactor               = itemSkeleton.WeightingFactor;
                 Color = value.Color;
             }
         }
@@ -213,12 +213,12 @@ namespace Teldetix.Ntable.Weighting
 
         private static double? StringToDouble(string value)
         {
-            var decimalValesParser = new DecimalValueParser(value);
+            var parser = new DecimalValueParser(value);
             // Text that does not parse becomes null, which the *Correct properties report as
             // invalid input.
-            if (decimalValesParser.Success == DecimalValueParser.Result.Wrong)
+            if (parser.Success == DecimalValueParser.Result.Wrong)
                 return null;
-            return decimalValesParser.Value;
+            return parser.Value;
         }
 
         private static bool EqualsDoubleDouble(double? value1, double? value2)

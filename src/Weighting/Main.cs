@@ -15,12 +15,12 @@ namespace Teldetix.Ntable.Weighting
             Engine.RawDataChanged += OnRawDataChanged;
 
             if (!Tabs.Any())
-                ShowSpecialDialog();
+                ShowAddNewTabDialog();
         }
 
         public AddNewTabDialogModel AddNewTabModel { get; set; }
 
-        private void ShowSpecialDialog()
+        private void ShowAddNewTabDialog()
         {
             // Names the dialog must reject for a new column: every unique and non-unique raw data
             // title plus the reserved "Valid?" column.
