@@ -31,7 +31,7 @@ namespace Teldetix.Ntable.RecodingAndWeighting
         /// <summary>
         /// Enter accepts only when the name is valid and not empty. Escape always cancels.
         /// </summary>
-        private void UserControl_PrevievKeyDown(object sender, KeyEventArgs e)
+        private void UserControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             AddIn.ExecIfPossibleSafeNoMessages(() =>
             {
