@@ -29,8 +29,7 @@ namespace Teldetix.Ntable.Recoding
         public override BaseItemSkeleton Skeleton
         {
             get {
-                var skeleton = new ItemSkeleton { Query = Query, TargetValue = TargetValue, Color = Color };
-                return skeleton;
+                return new ItemSkeleton { Query = Query, TargetValue = TargetValue, Color = Color };
             }
             set
             {
@@ -86,7 +85,7 @@ namespace Teldetix.Ntable.Recoding
                     TargetValue = _targetValue_Model;
                     NotifyPropertyChanged("TargetValue_Model");
                 };
-                _procCallCombiner_TargetValue.ProcExecInMainThreadSafe(proc, TimeSpan.FromMilliseconds(300));
+                _procCallCombiner_TargetValue.ProcExecInMainThreadSafe(proc, TimeSpan.FromMilliseconds(Timeout));
             }
         }
 

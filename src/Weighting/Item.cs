@@ -142,7 +142,7 @@ namespace Teldetix.Ntable.Weighting
 
                         // Parsing is debounced by 300 ms, so rapid keystrokes lead to a single
                         // update on the main thread using the latest text.
-                        _procCallCombiner_WeightedN.ProcExecInMainThreadSafe(call, TimeSpan.FromMilliseconds(300));
+                        _procCallCombiner_WeightedN.ProcExecInMainThreadSafe(call, TimeSpan.FromMilliseconds(Timeout));
                     }); 
             }
         }
@@ -205,7 +205,7 @@ namespace Teldetix.Ntable.Weighting
                                 NotifyPropertyChanged("IsWeightFactorCorrect");
                             };
 
-                        _procCallCombiner_WeightingFactor.ProcExecInMainThreadSafe(call, TimeSpan.FromMilliseconds(300));
+                        _procCallCombiner_WeightingFactor.ProcExecInMainThreadSafe(call, TimeSpan.FromMilliseconds(Timeout));
 
                     });
             }

@@ -155,8 +155,7 @@ namespace Teldetix.Ntable.Weighting
                 if (item.Cells != null)
                 {
                     // Distinct rows so a row with several matching cells gets one value per item.
-                    var t = item.Cells.Select(c => c.Row).Distinct().Select(r => new ValueColor { Row = r, Value = item.WeightingFactor, Color = item.Color }).ToArray();
-                    valueColors.AddRange(t);
+                    valueColors.AddRange(item.Cells.Select(c => c.Row).Distinct().Select(r => new ValueColor { Row = r, Value = item.WeightingFactor, Color = item.Color }));
                 }
             }
             _engine.WriteValuesAndColors(valueColors, Header, WizardType.Weighting);
